@@ -172,7 +172,7 @@ namespace RaldaDor.bsDDEditorUI
                 {
                     // PrjFileExtension is used without a leading dot. The text after the bar is
                     // the filter pattern, "*." plus the extension.
-                    dialog.Filter = "Files (*." + _viewModel.PrjFileExtension + "|*." + _viewModel.PrjFileExtension;
+                    dialog.Filter = "Files (*." + _viewModel.PrjFileExtension + ")|*." + _viewModel.PrjFileExtension;
 
                     if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {

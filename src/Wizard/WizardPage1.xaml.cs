@@ -26,6 +26,16 @@ namespace RaldaDor.bsDDEditorUI.Wizard
             NavigationService?.Navigate(page2);
         }
 
+        private void AddButton_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            ((WizardViewModel)DataContext).AddPropertySet(PropertySetsListBox.SelectedItem as PropertySetItem);
+        }
+
+        private void RemoveButton_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            ((WizardViewModel)DataContext).RemovePropertySet(PropertySetsAddedListBox.SelectedItem as PropertySetItem);
+        }
+
         private void cancelButton_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             // Cancel returns Canceled up the chain, and the dialog then closes with DialogResult

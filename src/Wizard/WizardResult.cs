@@ -1,0 +1,4 @@
+namespace RaldaDor.bsDDEditorUI.Wizard
+{
+    public enum WizardResult { Finished, Canceled };
+}
