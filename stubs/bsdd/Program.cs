@@ -31,14 +31,14 @@ namespace RaldaDor.bsDDStub
             app.MapGet("/api/Dictionary/v1/Classes", (string uri) =>
                 uri != dictionary.Uri
                     ? Results.NotFound()
-                    : Results.Ok(new { dictionary.Uri, Classes = dictionary.Classes.Select(c => new { c.Code, c.Name, Uri = classUri(c) }) }));
+                    : Results.Ok(new { Classes = dictionary.Classes.Select(c => new { c.Name, Uri = classUri(c) }) }));
 
             app.MapGet("/api/Class/v1", (string uri, bool? includeClassProperties) =>
             {
                 var found = dictionary.Classes.FirstOrDefault(c => classUri(c) == uri);
                 return found == null
                     ? Results.NotFound()
-                    : Results.Ok(new { found.Code, found.Name, Uri = uri, ClassProperties = includeClassProperties == true ? found.ClassProperties : null });
+                    : Results.Ok(new { found.Name, Uri = uri, ClassProperties = includeClassProperties == true ? found.ClassProperties : null });
             });
 
             return app;
